@@ -37,7 +37,7 @@ public class GameTests
     /// <summary>The lines were printed, in this order.</summary>
     private void Shows(params string[] lines)
     {
-        string output = "\n" + screen.ToString().Replace("\r", "");
+        string output = "\n" + string.Join("\n", Lines());
         int at = 0;
         foreach (string line in lines)
         {
