@@ -284,8 +284,9 @@ public class LevelController : MonoBehaviour
             }           
         }
 
-        // Releasing with nonzero amplitude fires the shot; amplitude 0 means no move is spent.
-        if (Input.GetMouseButtonUp(0) && (amplitude != 0.0f))
+        // Releasing with nonzero amplitude fires the shot unless one is still decaying; amplitude 0
+        // means no move is spent.
+        if (Input.GetMouseButtonUp(0) && !m_isAtenuating && (amplitude != 0.0f))
         {
             m_isAtenuating = true;
             Singleton<SoundController>.Instance.playSfx("slingshot");
@@ -294,6 +295,8 @@ public class LevelController : MonoBehaviour
 
         if (Input.GetKeyDown(KeyCode.Escape))
         {
+            Time.timeScale = 1;
+
             SceneManager.LoadScene("level");
         }
 
@@ -360,7 +363,8 @@ public class LevelController : MonoBehaviour
             start += ((int)(segmentRatio+2.5f));
             end += ((int)(segmentRatio + 2.5f));
 
-            yield return null;
+            // A paused game holds the shot where it is.
+            do yield return null; while (m_isPaused);
         }
 
         for (int i = 0; i < 360; i++)

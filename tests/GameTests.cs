@@ -148,7 +148,7 @@ public class GameTests
         Assert.Equal(-12, level.amplitude);
         Run("down 200 610", "wait 0.05", "down 1000 828", "wait 0.05", "down 60 1020", "wait 0.05");
         Assert.Equal(3, level.amplitude);
-        Run("up", "wait 0.5", "down 60 1020", "wait 0.05", "up", "wait 0.5");
+        Run("up", "wait 0.05", Top, "wait 0.05", "up", "wait 0.5", "down 60 1020", "wait 0.05", "up", "wait 0.5");
         Assert.Equal(1, Count("audio once slingshot"));
         Assert.Equal(1, Count("text MovesText: Moves: 3"));
         Assert.Equal(0, Count("text MovesText: Moves: 2"));
@@ -174,10 +174,11 @@ public class GameTests
         Assert.DoesNotContain("anim", screen.ToString());
         Run("click LevelController togglePause", "wait 0.2");
         Assert.Null(GameObject.Find("PauseCanvas"));
-        Run("click LevelController togglePause", "click LevelController restartLevel", "wait 0.02", "key Escape", "wait 0.05",
-            "click LevelController togglePause", "click LevelController goToMenu", "wait 0.05");
-        Shows("audio pause Stage1", "audio unpause Stage1", "anim RedTarget(Clone): target_white_spin", "audio pause Stage1", "audio stop Stage1",
-            "scene level", "audio play Stage1", "scene level", "audio play Stage1", "audio pause Stage1", "audio stop Stage1", "scene menu", "audio play ui_music_loop");
+        Run("click LevelController togglePause", "click LevelController restartLevel", "wait 0.05", "click LevelController togglePause", "key Escape", "wait 0.05");
+        Assert.Equal(1, Time.timeScale);
+        Run("click LevelController togglePause", "click LevelController goToMenu", "wait 0.05");
+        Shows("audio pause Stage1", "audio unpause Stage1", "anim RedTarget(Clone): target_white_spin", "audio pause Stage1", "audio stop Stage1", "scene level",
+            "audio play Stage1", "audio pause Stage1", "scene level", "audio play Stage1", "audio pause Stage1", "audio stop Stage1", "scene menu", "audio play ui_music_loop");
         Assert.Equal(1, Time.timeScale);
     }
 
