@@ -267,7 +267,7 @@ public class LevelController : MonoBehaviour
                     // Amplitude snaps to whole units and is clamped to ±12.
                     amplitude = Mathf.RoundToInt(mousePos.y); //Acompanhar o movimento do mouse no eixo vertical da tela
 
-                    amplitude = Mathf.Clamp((float)amplitude, -12.0f, 12.0f); //Valor máxima é 12 e mínima é -12
+                    amplitude = Mathf.Clamp(amplitude, -12.0f, 12.0f); //Valor máxima é 12 e mínima é -12
 
                     // Only the first half period is previewed, e.g. frequency 4 gives 360/4/2 = 45
                     // segments. frequency must be nonzero and at most 360.
